@@ -889,6 +889,9 @@ namespace Analist
       {
 
          ReadPoints();
+         // Without the book file ReadPoints has closed the dialog: there is nothing to load.
+         if (IsDisposed)
+            return;
          // A GPS book already holds its own coordinates, so the web search for fiducial points and
          // the manual entry panel are both skipped.
          if (!m_cLibretto.IsGps())
@@ -1446,6 +1449,10 @@ namespace Analist
       /// <param name="e"></param>
       private void panel1_MouseEnter(object sender, EventArgs e)
       {
+         // Returns when the book has not been created yet, as the mouse may already be over the
+         // panel while the dialog loads.
+         if (m_cLibretto == null)
+            return;
          if (!m_cLibretto.IsGps())
             m_txtDescription.Text = "Cliccare su 'Registra Punto' per assegnare le coordinate WGS84 ad un determinato punto.E' necessario inserire le coordinate per almeno due punti del libretto.\nIn seguito cliccare su 'Visualizza Libretto' per proiettare i punti in Google Earth.";
          else

@@ -1,0 +1,9 @@
+namespace Analist
+{
+   /// <summary>
+   /// Vertice di un poligono.
+   /// </summary>
+   class AnVertex : AnPoint
+   {
+   }
+}
