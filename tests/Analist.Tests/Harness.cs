@@ -19,8 +19,7 @@ namespace Analist.Tests
    /// <summary>
    /// Opens the real window on a book, on an STA thread, and closes every modal box it shows:
    /// message boxes are answered with Answer and their texts kept in Messages (StartMessages for
-   /// those shown while the window opened); other modal
-   /// dialogs go to Dialog.
+   /// those shown while the window opened); other modal dialogs go to Dialog.
    /// </summary>
    class Window
    {
