@@ -1666,7 +1666,7 @@ namespace Analist
          dLatitude = AnGpsUtil.Rad2Deg(dLatitude);
          dLongitude = AnGpsUtil.Rad2Deg(dLongitude);
          object[] args = { dLatitude, dLongitude, "0", "0", "30" };
-         webBrowserGe.Document.InvokeScript("toggleView", args);
+         invoke_javascript("toggleView", args);
       }
 
       /// <summary>

@@ -39,6 +39,19 @@ namespace Analist.Tests
       }
 
       [Fact]
+      public void GpsBook_DoubleClickOnGpsPoint_BeforeGlobeIsReady_WindowStaysOpen()
+      {
+         Window.Run(Window.GpsBook, w =>
+         {
+            w.Select("G1a");
+            Window.Raise(w.Field<TreeView>("m_tvLibretto"), "OnDoubleClick", EventArgs.Empty);
+            Application.DoEvents();
+            Assert.False(w.Form.IsDisposed);
+            Assert.Empty(w.Messages);
+         });
+      }
+
+      [Fact]
       public void NoBookFile_ShowsErrorAndCloses()
       {
          Window.Run(null, w =>
