@@ -1385,6 +1385,7 @@ namespace Analist
             cPoint.Latitude = AnConvertAngle.DmsToDeg(cDlg.Latitudine);
             cPoint.Longitude = AnConvertAngle.DmsToDeg(cDlg.Longitudine);
          }
+         cDlg.Dispose();
          // AddRow runs even when the dialog is cancelled. The point is already in the list under
          // its name, so this only refreshes the grid.
          AddRow(cPoint);
@@ -1656,6 +1657,9 @@ namespace Analist
          // A point with both GpsX and GpsY at zero is skipped.
          if (cPoint.GpsY == 0 && cPoint.GpsX == 0)
             return;
+         // The GPS station's own node holds absolute values, not offsets: it is placed alone.
+         if (cPoint == m_cLibretto.StazioneGps)
+            cPoint = new AnPointGps();
 
          double dLatitude = 0;
          double dLongitude = 0;
@@ -1689,9 +1693,15 @@ namespace Analist
          }
          // StreamWriter with a path overwrites an existing file and writes UTF-8.
          StreamWriter oWriter = new StreamWriter(pathFile);
-         oWriter.Write(csKml);
-         oWriter.Flush();
-         oWriter.Close();
+         try
+         {
+            oWriter.Write(csKml);
+            oWriter.Flush();
+         }
+         finally
+         {
+            oWriter.Close();
+         }
       }
 
       private void esciToolStripMenuItem_Click(object sender, EventArgs e)
