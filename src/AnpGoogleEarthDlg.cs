@@ -712,7 +712,7 @@ namespace Analist
          this.Name = "AnpGoogleEarthDlg";
          this.Text = "Analist - Visualizza Libretto in Google Earth";
          this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
-         this.Load += new System.EventHandler(this.AnGetPointsDlg_Load);
+         this.Load += new System.EventHandler(this.AnpGoogleEarthDlg_Load);
          this.menuStrip1.ResumeLayout(false);
          this.menuStrip1.PerformLayout();
          this.contextMenuStrip1.ResumeLayout(false);
@@ -876,7 +876,7 @@ namespace Analist
       /// </summary>
       /// <param name="sender"></param>
       /// <param name="e"></param>
-      private void AnGetPointsDlg_Load(object sender, EventArgs e)
+      private void AnpGoogleEarthDlg_Load(object sender, EventArgs e)
       {
          InitNavigate();
          Startgoogle();
