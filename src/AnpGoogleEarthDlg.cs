@@ -103,7 +103,7 @@ namespace Analist
       {
          components = new System.ComponentModel.Container();
          System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AnpGoogleEarthDlg));
-         System.Windows.Forms.Button buttonFind;
+         System.Windows.Forms.Button m_btnGo;
          System.Windows.Forms.Button m_btnInsertPoint;
          System.Windows.Forms.Button m_btnSearchPF;
          System.Windows.Forms.TreeNode treeNode1 = new System.Windows.Forms.TreeNode("Libretto");
@@ -148,7 +148,7 @@ namespace Analist
          this.label7 = new System.Windows.Forms.Label();
          this.label5 = new System.Windows.Forms.Label();
          m_btnOk = new System.Windows.Forms.Button();
-         buttonFind = new System.Windows.Forms.Button();
+         m_btnGo = new System.Windows.Forms.Button();
          m_btnInsertPoint = new System.Windows.Forms.Button();
          m_btnSearchPF = new System.Windows.Forms.Button();
          this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -338,7 +338,7 @@ namespace Analist
          this.m_pnlSearch.BorderWidth = 1;
          this.m_pnlSearch.ColorA = System.Drawing.Color.WhiteSmoke;
          this.m_pnlSearch.ColorB = System.Drawing.Color.White;
-         this.m_pnlSearch.Controls.Add(buttonFind);
+         this.m_pnlSearch.Controls.Add(m_btnGo);
          this.m_pnlSearch.Controls.Add(this.label8);
          this.m_pnlSearch.Controls.Add(this.m_txtLocation);
          this.m_pnlSearch.Controls.Add(this.label4);
@@ -347,21 +347,21 @@ namespace Analist
          this.m_pnlSearch.Size = new System.Drawing.Size(680, 36);
          this.m_pnlSearch.TabIndex = 282;
          // 
-         // buttonFind
+         // m_btnGo
          // 
-         buttonFind.Anchor = System.Windows.Forms.AnchorStyles.Right;
-         buttonFind.BackColor = System.Drawing.Color.DarkGray;
-         buttonFind.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-         buttonFind.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-         buttonFind.ForeColor = System.Drawing.Color.White;
-         buttonFind.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-         buttonFind.Location = new System.Drawing.Point(617, 6);
-         buttonFind.Name = "m_btnGo";
-         buttonFind.Size = new System.Drawing.Size(55, 23);
-         buttonFind.TabIndex = 1;
-         buttonFind.Text = "Vai";
-         buttonFind.UseVisualStyleBackColor = false;
-         buttonFind.Click += new System.EventHandler(this.button1_Click);
+         m_btnGo.Anchor = System.Windows.Forms.AnchorStyles.Right;
+         m_btnGo.BackColor = System.Drawing.Color.DarkGray;
+         m_btnGo.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+         m_btnGo.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+         m_btnGo.ForeColor = System.Drawing.Color.White;
+         m_btnGo.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+         m_btnGo.Location = new System.Drawing.Point(617, 6);
+         m_btnGo.Name = "m_btnGo";
+         m_btnGo.Size = new System.Drawing.Size(55, 23);
+         m_btnGo.TabIndex = 1;
+         m_btnGo.Text = "Vai";
+         m_btnGo.UseVisualStyleBackColor = false;
+         m_btnGo.Click += new System.EventHandler(this.m_btnGo_Click);
          // 
          // label8
          // 
@@ -1409,7 +1409,7 @@ namespace Analist
       /// </summary>
       /// <param name="sender"></param>
       /// <param name="e"></param>
-      private void button1_Click(object sender, EventArgs e)
+      private void m_btnGo_Click(object sender, EventArgs e)
       {
          FindLocation();
       }
