@@ -63,7 +63,7 @@ namespace Analist
       Label label6;
       Label label2;
       TextBox m_txtName;
-      ToolStripMenuItem m_mnuAssCoordinatw;
+      ToolStripMenuItem m_mnuAssCoordinate;
       Panel m_pnlInsertPoint;
       private WebBrowser webBrowserGe;
       /// <summary>
@@ -120,7 +120,7 @@ namespace Analist
          this.m_mnuBuild = new System.Windows.Forms.ToolStripMenuItem();
          this.m_mnuBorder = new System.Windows.Forms.ToolStripMenuItem();
          this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
-         this.m_mnuAssCoordinatw = new System.Windows.Forms.ToolStripMenuItem();
+         this.m_mnuAssCoordinate = new System.Windows.Forms.ToolStripMenuItem();
          this.m_mnuModify = new System.Windows.Forms.ToolStripMenuItem();
          this.eliminaToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
          this.imageList1 = new System.Windows.Forms.ImageList(this.components);
@@ -280,18 +280,18 @@ namespace Analist
          // contextMenuStrip1
          // 
          this.contextMenuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.m_mnuAssCoordinatw,
+            this.m_mnuAssCoordinate,
             this.m_mnuModify,
             this.eliminaToolStripMenuItem});
          this.contextMenuStrip1.Name = "contextMenuStrip1";
          this.contextMenuStrip1.Size = new System.Drawing.Size(238, 70);
          // 
-         // m_mnuAssCoordinatw
+         // m_mnuAssCoordinate
          // 
-         this.m_mnuAssCoordinatw.Name = "m_mnuAssCoordinatw";
-         this.m_mnuAssCoordinatw.Size = new System.Drawing.Size(237, 22);
-         this.m_mnuAssCoordinatw.Text = "Assegna coordinate selezionate";
-         this.m_mnuAssCoordinatw.Click += new System.EventHandler(this.m_mnuAssCoordinatw_Click);
+         this.m_mnuAssCoordinate.Name = "m_mnuAssCoordinate";
+         this.m_mnuAssCoordinate.Size = new System.Drawing.Size(237, 22);
+         this.m_mnuAssCoordinate.Text = "Assegna coordinate selezionate";
+         this.m_mnuAssCoordinate.Click += new System.EventHandler(this.m_mnuAssCoordinate_Click);
          // 
          // m_mnuModify
          // 
@@ -991,7 +991,7 @@ namespace Analist
       public void geEvent(String time, String type, String sX, String sY, String cX, String cY, String screenLat, String screenLong, String screenAlt)
       {
          // The page sends the clicked position as strings. The text boxes get DMS text, and
-         // InsertPoint and m_mnuAssCoordinatw_Click re-read those boxes, so a user's manual edit
+         // InsertPoint and m_mnuAssCoordinate_Click re-read those boxes, so a user's manual edit
          // takes precedence over the click.
          m_dLatitudineSelected = AnUtil.ConvertToDouble(screenLat);
          m_txtLatitude.Text = AnConvertAngle.DegToDms(m_dLatitudineSelected);
@@ -1619,7 +1619,7 @@ namespace Analist
          m_txtName.Tag = cPoint;
       }
 
-      private void m_mnuAssCoordinatw_Click(object sender, EventArgs e)
+      private void m_mnuAssCoordinate_Click(object sender, EventArgs e)
       {
          if (m_lvPoints.SelectedItems.Count == 0)
             return;

@@ -145,7 +145,7 @@ namespace Analist.Tests
             w.Register("P2", "45°27'51.00", "9°11'25.00");
             w.SelectRow(0);
             w.Form.geEvent("0", "click", "10", "10", "5", "5", "45.5", "9.25", "0");
-            w.Field<ToolStripMenuItem>("m_mnuAssCoordinatw").PerformClick();
+            w.Field<ToolStripMenuItem>("m_mnuAssCoordinate").PerformClick();
             Assert.Equal(new[] { "P1 45°30'00.00, 9°15'00.00", "P2 45°27'51.00, 9°11'25.00" }, w.Rows);
          });
       }
