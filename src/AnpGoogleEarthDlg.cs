@@ -1061,14 +1061,14 @@ namespace Analist
             this.Close();
             return;
          }
-         XmlDocument m_cXmlDocument = new XmlDocument();
-         m_cXmlDocument.XmlResolver = null;
-         m_cXmlDocument.Load(filename);
+         XmlDocument cXmlDocument = new XmlDocument();
+         cXmlDocument.XmlResolver = null;
+         cXmlDocument.Load(filename);
          // Tags are matched at any depth. Within each element, children are matched by name:
          // unknown children are ignored, and a repeated child overwrites the earlier value.
-         XmlNodeList m_xlStazioni = m_cXmlDocument.GetElementsByTagName("Stazione");
+         XmlNodeList xlStazioni = cXmlDocument.GetElementsByTagName("Stazione");
          //PUNTI DI STAZIONE
-         foreach (XmlNode xnStazione in m_xlStazioni)
+         foreach (XmlNode xnStazione in xlStazioni)
          {
             AnStazione cStazione = new AnStazione();
             m_cLibretto.Stazioni.Add(cStazione);
@@ -1110,8 +1110,8 @@ namespace Analist
 
          }
          //PUNTI GPS
-         XmlNodeList m_xlStazioniGps = m_cXmlDocument.GetElementsByTagName("StazioneGps");
-         foreach (XmlNode xnStazioneGps in m_xlStazioniGps)
+         XmlNodeList xlStazioniGps = cXmlDocument.GetElementsByTagName("StazioneGps");
+         foreach (XmlNode xnStazioneGps in xlStazioniGps)
          {
             // Each StazioneGps element replaces the previous one, so only the last in the file is
             // kept.
@@ -1166,8 +1166,8 @@ namespace Analist
          }
 
          //PUNTI ALLINEAMENTI
-         XmlNodeList m_xlAllineamenti = m_cXmlDocument.GetElementsByTagName("Allineamento");
-         foreach (XmlNode xnAllineamento in m_xlAllineamenti)
+         XmlNodeList xlAllineamenti = cXmlDocument.GetElementsByTagName("Allineamento");
+         foreach (XmlNode xnAllineamento in xlAllineamenti)
          {
             AnAllineamento cAllineamento = new AnAllineamento();
             m_cLibretto.Allineamento.Add(cAllineamento);
@@ -1209,8 +1209,8 @@ namespace Analist
          }
          
          //PUNTI POLIGONI
-         XmlNodeList m_xlPoligoni = m_cXmlDocument.GetElementsByTagName("Poligono");
-         foreach (XmlNode xnPoligono in m_xlPoligoni)
+         XmlNodeList xlPoligoni = cXmlDocument.GetElementsByTagName("Poligono");
+         foreach (XmlNode xnPoligono in xlPoligoni)
          {
             AnPoligono cPoligono = new AnPoligono();
             m_cLibretto.Poligono.Add(cPoligono);
