@@ -1536,9 +1536,9 @@ namespace Analist
          Cursor = Cursors.WaitCursor;
          // For a name already in the list, the user must confirm overwriting. "No" leaves the
          // point untouched and restores the cursor.
-         for (int i = m_cSelectedPoints.Count, n = 0; n < i; ++n)
+         for (int iSize = m_cSelectedPoints.Count, i = 0; i < iSize; ++i)
          {
-            AnPoint cPointList = m_cSelectedPoints[n];
+            AnPoint cPointList = m_cSelectedPoints[i];
             if (cPoint.Name == cPointList.Name)
             {
                DialogResult myResult = MessageBox.Show("Punto già inserito, eseguire la modifica delle coordinate?", "",
